@@ -82,7 +82,7 @@ ORDER BY o.name, c.column_id";
                             ColumnName = reader.GetString(1),
                             ColumnType = isAlias ? typeName : CSharpTypes.TryGetValue(baseTypeName, out string csharpType) ? csharpType : "object",
                             // max_length is in bytes, two for each character of a Unicode type; -1 stands for max.
-                            Length = baseTypeName.StartsWith("n") && length > 0 ? length / 2 : length,
+                            Length = new[] { "nchar", "nvarchar", "ntext" }.Contains(baseTypeName) && length > 0 ? length / 2 : length,
                             IsAllowNull = Convert.ToBoolean(reader[6]),
                             IsIdentity = Convert.ToBoolean(reader[7]),
                             IsPrimaryKey = !reader.IsDBNull(8),

@@ -112,9 +112,6 @@ namespace SqlServer
                         }
                     }
                 }
-                catch (EndOfStreamException)
-                {
-                }
                 catch (IOException)
                 {
                 }
@@ -153,8 +150,7 @@ namespace SqlServer
             {
                 int length = Math.Min(4096 - 8, data.Length - offset);
                 bool last = offset + length == data.Length;
-                stream.WriteByte(0x04);
-                stream.Write(new byte[] { (byte)(last ? 0x01 : 0x00), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 0, packetId++, 0 }, 0, 7);
+                stream.Write(new byte[] { 0x04, (byte)(last ? 0x01 : 0x00), (byte)((length + 8) >> 8), (byte)(length + 8), 0, 0, packetId++, 0 }, 0, 8);
                 stream.Write(data, offset, length);
                 offset += length;
             } while (offset < data.Length);
