@@ -57,13 +57,11 @@ ORDER BY o.name, c.column_id";
                 connection.Open();
                 DatabaseName = connection.Database;
 
-                var tables = new Dictionary<string, TableInfo>();
                 using (SqlDataReader reader = new SqlCommand(ObjectSql, connection).ExecuteReader())
                 {
                     while (reader.Read())
                     {
                         var table = new TableInfo { TableName = reader.GetString(0), Descriptions = SplitDescription(reader, 2) };
-                        tables[table.TableName] = table;
                         (reader.GetString(1).Trim() == "V" ? Views : Tables).Add(table);
                         ColumnDic[table.TableName] = new List<ColumnInfo>();
                     }
@@ -98,8 +96,8 @@ ORDER BY o.name, c.column_id";
                         }
                     }
                 }
-                foreach (var key in keys)
-                    tables[key.Key].PrimaryKeyName = string.Join(",", key.Value.Values);
+                foreach (var table in Tables.Where(t => keys.ContainsKey(t.TableName)))
+                    table.PrimaryKeyName = string.Join(",", keys[table.TableName].Values);
             }
         }
 
