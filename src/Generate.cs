@@ -95,10 +95,10 @@ namespace GenerateTool
             // are lost.
             List<TableInfo> tableList = DBSchema.Tables.OrderBy(o => o.TableName).ToList();
             lblTable.Text = DBInfoHelper.ConvertDatabaseName(DBSchema.DatabaseName) + "表";
-            // Controls are removed from the end backwards so the remaining indexes stay valid
-            // while removing.
+            // Controls are disposed, which also removes them, from the end backwards so the
+            // remaining indexes stay valid while removing.
             for (int i = PTables.Controls.Count; i > 0; i--)
-                PTables.Controls.RemoveAt(i - 1);
+                PTables.Controls[i - 1].Dispose();
             for (int i = 0; i < tableList.Count; i++)
             {
                 // Name carries the table name because BtnGenerate_Click reads checked names back
@@ -117,7 +117,7 @@ namespace GenerateTool
             List<TableInfo> viewList = DBSchema.Views.OrderBy(o => o.TableName).ToList();
             lblView.Text = DBInfoHelper.ConvertDatabaseName(DBSchema.DatabaseName) + "视图";
             for (int i = PView.Controls.Count; i > 0; i--)
-                PView.Controls.RemoveAt(i - 1);
+                PView.Controls[i - 1].Dispose();
             for (int i = 0; i < viewList.Count; i++)
             {
                 PView.Controls.Add(new CheckBox
@@ -241,9 +241,10 @@ namespace GenerateTool
             string contextName = DBInfoHelper.ConvertDatabaseName(DBSchema.DatabaseName) + "Context";
             using (StreamWriter sw = new StreamWriter(string.Format("{0}\\{1}.cs", path, contextName)))
             {
-                // The context is placed in the table namespace. The view namespace is imported
-                // inside CreateContextClass when it differs.
-                sw.Write(CreateContextClass(tableList, viewList, contextName, txtNamespace.Text.Trim(), txtNamespaceView.Text.Trim()));
+                // The context is placed in the table namespace, or in the view namespace when no
+                // table namespace is given. The view namespace is imported inside
+                // CreateContextClass when it differs.
+                sw.Write(CreateContextClass(tableList, viewList, contextName, string.IsNullOrEmpty(txtNamespace.Text.Trim()) ? txtNamespaceView.Text.Trim() : txtNamespace.Text.Trim(), txtNamespaceView.Text.Trim()));
             }
 
             MessageBox.Show("文件已存放在桌面");
@@ -304,7 +305,7 @@ namespace GenerateTool
                     sb.AppendLine("        /// " + desc);
                 sb.AppendLine("        /// </summary>");
                 if (item.Descriptions.Any())
-                    sb.AppendLine("        [Description(\"" + item.Descriptions.FirstOrDefault() + "\")]");
+                    sb.AppendLine("        [Description(\"" + item.Descriptions.FirstOrDefault().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\")]");
                 // [Key] is emitted only for single-column keys. Composite keys are declared in the
                 // context with HasKey, because EF Core cannot configure them through attributes.
                 if (!table.IsExistCompositePrimaryKey && item.IsPrimaryKey)

@@ -221,6 +221,23 @@ namespace GenerateTool.Tests
         }
 
         [Fact]
+        public void Generate_with_views_alone_puts_the_context_in_the_view_namespace()
+        {
+            var form = Open(Port);
+            Click(form, "Determine");
+            Click(form, "BtnSelectAllView");
+            Find<TextBox>(form, "txtNamespaceView").Text = "Shop.Views";
+            var before = DesktopFolders();
+
+            Assert.Equal(new[] { "文件已存放在桌面" }, Click(form, "BtnGenerate"));
+            string folder = DesktopFolders().Except(before).Single();
+            string context = File.ReadAllText(Path.Combine(folder, "ShopContext.cs")).Replace("\r\n", "\n");
+            Directory.Delete(folder, true);
+            Assert.StartsWith("using System;\n", context);
+            Assert.Contains("namespace Shop.Views\n{\n    public class ShopContext: DbContext\n", context);
+        }
+
+        [Fact]
         public void Names_that_are_no_identifiers_are_converted_and_others_kept()
         {
             Assert.Equal("Order", DBInfoHelper.ConvertTableName("Order"));
