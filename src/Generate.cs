@@ -67,8 +67,8 @@ namespace GenerateTool
             if (CBDataSource.Items.Count > 0)
             {
                 CBDataSource.SelectedIndex = 0;
-                CBDataSource.DisplayMember = "item2";
-                CBDataSource.ValueMember = "item1";
+                CBDataSource.DisplayMember = "Item2";
+                CBDataSource.ValueMember = "Item1";
             }
         }
 
