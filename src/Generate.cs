@@ -295,7 +295,7 @@ namespace GenerateTool
                 }
                 else if (item.EnumTypeInfo != null && item.EnumTypeInfo.IsStringValue)
                 {
-                    typeNameValue = $", TypeName = \"varchar({ item.Length})\"";
+                    typeNameValue = $", TypeName = \"varchar({item.Length})\"";
                 }
 
                 if (columnIndex > 0)
